@@ -655,7 +655,8 @@ public class GameControllerScript : MonoBehaviour
 					loadingProgress = Application.LoadLevelAsync(Application.loadedLevel);
 					StartCoroutine(showProgress());
 					break;
-            case 2:	loadingProgress = Application.LoadLevelAsync(Application.loadedLevel + 1);
+            case 2:	currentState = GameState.isLoading;
+					loadingProgress = Application.LoadLevelAsync(Application.loadedLevel + 1);
 					StartCoroutine(showProgress());
 					break;
 			default:break;
@@ -972,7 +973,7 @@ public class GameControllerScript : MonoBehaviour
         }
         else
         { 
-            currentState = GameState.isRewind;
+            currentState = GameState.isGamePlay;
                // Spends one rewind and restores normal speed for the rewind itself.
                count--;
             rewindInProgress = true;
