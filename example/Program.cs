@@ -80,28 +80,31 @@ public static class Program
     static void Show()
     {
         Console.WriteLine($"scene {Application.loadedLevel}, time {Time.time:0.00}, time scale {Time.timeScale}, volume {AudioListener.volume}, pause {AudioListener.pause}");
-        foreach (var g in Host.Scene.Where(g => g.activeInHierarchy))
-        {
-            var seen = g.GetComponents<Component>().Select(c => c switch
-            {
-                Text t => $"text \"{t.text}\"",
-                Image i => "image " + (i.color == Color.green ? "green" : i.color == Color.white ? "white" : i.color.ToString()),
-                AudioSource s when s.isPlaying => "playing " + s.clip.name + (s.loop ? " (loop)" : ""),
-                Animator a when a.enabled => "animating",
-                _ => null,
-            }).ToList();
-            var t = g.transform;
-            if (!t.position.Equals(default(Vector3))) seen.Add("at " + t.position);
-            if (!t.localPosition.Equals(default(Vector3))) seen.Add("local " + t.localPosition);
-            if (!t.eulerAngles.Equals(default(Vector3))) seen.Add("rotation " + t.eulerAngles);
-            int depth = 0;
-            for (var p = t.parent; p != null; p = p.parent) depth++;
-            Console.WriteLine(new string(' ', 2 * depth) + g.name + string.Concat(seen.Where(x => x != null).Select(x => " | " + x)));
-        }
+        foreach (var root in Host.Scene.Where(g => g.transform.parent == null)) ShowObject(root, "");
         foreach (var (position, image) in Host.Draws) Console.WriteLine($"GUI {image.name} at {position}");
         var axis = CnControls.CnInputManager.GetVirtualAxis("Horizontal");
         Console.WriteLine("axis Horizontal: " + (axis == null ? "not registered" : axis.Value.ToString(CultureInfo.InvariantCulture)));
         Console.WriteLine("prefs: " + string.Join(" ", Host.Prefs.OrderBy(p => p.Key).Select(p => p.Key + "=" + p.Value)));
+    }
+
+    // An active object with what a player sees or hears of it, then its children.
+    static void ShowObject(GameObject g, string indent)
+    {
+        if (!g.activeSelf) return;
+        var seen = g.GetComponents<Component>().Select(c => c switch
+        {
+            Text t => $"text \"{t.text}\"",
+            Image i => "image " + (i.color == Color.green ? "green" : i.color == Color.white ? "white" : i.color.ToString()),
+            AudioSource s when s.isPlaying => "playing " + s.clip.name + (s.loop ? " (loop)" : ""),
+            Animator a when a.enabled => "animating",
+            _ => null,
+        }).ToList();
+        var t = g.transform;
+        if (!t.position.Equals(default(Vector3))) seen.Add("at " + t.position);
+        if (!t.localPosition.Equals(default(Vector3))) seen.Add("local " + t.localPosition);
+        if (!t.eulerAngles.Equals(default(Vector3))) seen.Add("rotation " + t.eulerAngles);
+        Console.WriteLine(indent + g.name + string.Concat(seen.Where(x => x != null).Select(x => " | " + x)));
+        foreach (Transform child in t) ShowObject(child.gameObject, indent + "  ");
     }
 
     // The public fields of the object's scripts, as the engine's inspector shows them.

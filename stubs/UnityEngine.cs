@@ -452,10 +452,14 @@ namespace UnityEngine
                 }
         }
 
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+
         // Like the engine, a script's exception is logged and the frame goes on.
         static void Call(MonoBehaviour b, string method, params object[] args)
         {
-            var m = b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            var key = (b.GetType(), method);
+            if (!methods.TryGetValue(key, out var m))
+                methods[key] = m = key.Item1.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (m == null) return;
             try { m.Invoke(b, m.GetParameters().Length == 0 ? null : args); }
             catch (TargetInvocationException e) { Debug.Log(e.InnerException); }
