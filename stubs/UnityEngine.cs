@@ -392,7 +392,7 @@ namespace UnityEngine
             foreach (var i in invokes.ToList())
             {
                 if (i.behaviour.destroyed) invokes.Remove(i);
-                else if (i.at <= Time.time && invokes.Contains(i))
+                else if (i.at <= Time.time)
                 {
                     if (i.repeat > 0f) i.at += i.repeat; else invokes.Remove(i);
                     Call(i.behaviour, i.method);
@@ -446,7 +446,7 @@ namespace UnityEngine
             foreach (var g in Scene.ToList())
                 foreach (var b in g.components.OfType<MonoBehaviour>().ToList())
                 {
-                    bool active = g.activeInHierarchy && !b.destroyed;
+                    bool active = g.activeInHierarchy;
                     if (active && !b.awoken) { b.awoken = true; Call(b, "Awake"); }
                     if ((active && b.enabled) != b.live) { b.live = !b.live; Call(b, b.live ? "OnEnable" : "OnDisable"); }
                 }
