@@ -616,7 +616,7 @@ public class GameControllerScript : MonoBehaviour
 	
 	/// <summary>
 	/// Passing 0 loads the menu scene, 1 reloads this level and 2 resumes. On resume, the volume
-	/// comes back only when Sound is 0.
+	/// comes back as Start set it: unless both Music and Sound are 1.
 	/// </summary>
 	public void pauseElements(int action){
 		switch(action){
@@ -633,7 +633,7 @@ public class GameControllerScript : MonoBehaviour
 					currentState = GameState.isGamePlay;
 					pauseDialogue.SetActive(false);
 					ToggleControlElements(1);
-					if(PlayerPrefs.GetInt("Sound") == 0)
+					if(PlayerPrefs.GetInt("Music") != 1 || PlayerPrefs.GetInt("Sound") != 1)
 						AudioListener.volume = 1f;
 					break;
 			default:break;

@@ -4,7 +4,7 @@ public class attachTrailer : MonoBehaviour {
 
 	
 	/// <summary>
-	/// Overwritten in Start by the object found with the Player tag.
+	/// Overwritten in Start by the object found with the Player tag, and cleared once it is swapped.
 	/// </summary>
 	public GameObject PlayerTruck;
 	public GameObject player_truck; 
@@ -24,9 +24,9 @@ public class attachTrailer : MonoBehaviour {
 
 	// If the player truck collides with this trigger collider
 	void OnTriggerEnter(Collider other) {
-		// Only colliders tagged Player trigger the swap; anything else entering the zone is
-		// ignored.
-		if (other.gameObject.tag == "Player") {
+		// Only colliders tagged Player trigger the swap, and only once; anything else entering the
+		// zone is ignored.
+		if (other.gameObject.tag == "Player" && PlayerTruck != null) {
 			print ("object collided");
 
 			// Spawn the new prefab at the marker position
@@ -34,6 +34,7 @@ public class attachTrailer : MonoBehaviour {
 
 			// Remove previous object after a delay
 			Destroy(PlayerTruck, 1f);
+			PlayerTruck = null;
 		}
 	}
 }

@@ -78,6 +78,8 @@ public class JobTests : IDisposable
         Assert.NotNull(Obj("Truck1(Clone)"));
         Run("wait 0.2");
         Assert.Null(Obj("Truck1(Clone)"));
+        Run("enter", "wait 1.1");
+        Assert.Single(Host.Scene, g => g.name == "TruckWithTrailer(Clone)");
     }
 
     [Fact]
