@@ -32,7 +32,7 @@ public class CarRotate : MonoBehaviour
     public void ActiveCurrentCar(int current)
     { 
         int index = 0;
-        float vtrinanglecounts = 0f;
+        float triangleCount = 0f;
          
         foreach (GameObject car in cars)
         {
@@ -42,7 +42,7 @@ public class CarRotate : MonoBehaviour
                 CarNameUI.text = "Vehcile "+(currentCar+1).ToString();
                 foreach (Transform t in cars[currentCar].transform)
                 {
-                    vtrinanglecounts += (t.GetComponent<MeshFilter>().mesh.triangles.Length) / 3f;
+                    triangleCount += (t.GetComponent<MeshFilter>().mesh.triangles.Length) / 3f;
                 }
             }
             else
