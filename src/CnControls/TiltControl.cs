@@ -10,8 +10,8 @@ namespace CnControls
 		public static float wheelAngle;
 		public static float wheelPrevAngle;
 		bool wheelBeingHeld = false;
-		public static float maximumSteeringAngle = (float)180;
-		public static float wheelReleasedSpeed = (float)200;
+		public static float maximumSteeringAngle = 180f;
+		public static float wheelReleasedSpeed = 200f;
 
 		VirtualAxis _virtualAxis;
 		private bool pressing = false;
