@@ -22,7 +22,7 @@ public class GameControllerScript : MonoBehaviour
     public AudioSource EngineON;
     private bool checkforBelt;
     public GameObject loadingPanel;
-	private bool WiperMoment;
+	private bool isWiperOn;
 
     public static bool controlDeactive = false;
 
@@ -30,7 +30,7 @@ public class GameControllerScript : MonoBehaviour
 	private int mins;
 	private int secs;
     private int millisecs;
-    private int countMilliSecond;
+    private int frameCounter;
     private string levelTime;
 	private float gameScore;
     //Start GasBreakControls
@@ -88,7 +88,7 @@ public class GameControllerScript : MonoBehaviour
 	public Text speed;
 	public Text gameOverScore; 
     public Text xp;
-    private float posx = 220f;
+    private float replayButtonX = 220f;
     public Text moneyText;
     public GameObject winningText;
 	public GameObject nextLevelButton;
@@ -117,7 +117,7 @@ public class GameControllerScript : MonoBehaviour
 	public AudioSource bgMusic;
 	public AudioClip winningSound;
 	public AudioClip instructions;
-	private AudioClip tempClip;
+	private AudioClip levelMusicClip;
 	
 	[Header("Loading")]
 	public GameObject loadingBG;
@@ -266,9 +266,9 @@ public class GameControllerScript : MonoBehaviour
             AudioListener.volume = 1.0f;
         }
 		if(PlayerPrefs.GetInt("Sound") == 0){
-            // The level's own music is kept in tempClip so PlayMusic can restore it after the
+            // The level's own music is kept in levelMusicClip so PlayMusic can restore it after the
             // instruction clip.
-            tempClip = bgMusic.clip;
+            levelMusicClip = bgMusic.clip;
 			bgMusic.clip = instructions;
 			bgMusic.Play();
 			bgMusic.loop = false;
@@ -428,7 +428,7 @@ public class GameControllerScript : MonoBehaviour
     {
         if (PlayerPrefs.GetInt("Music") == 0)
         {
-            bgMusic.clip = tempClip;
+            bgMusic.clip = levelMusicClip;
             bgMusic.Play();
             bgMusic.loop = true;
         }
@@ -591,7 +591,7 @@ public class GameControllerScript : MonoBehaviour
 		// to take its place.
 		if(Application.loadedLevel >= 16) {
 			nextLevelButton.SetActive(false);
-            sameLevelButton.GetComponent<RectTransform>().localPosition = new Vector3(posx, sameLevelButton.GetComponent<RectTransform>().localPosition.y, sameLevelButton.GetComponent<RectTransform>().localPosition.z);
+            sameLevelButton.GetComponent<RectTransform>().localPosition = new Vector3(replayButtonX, sameLevelButton.GetComponent<RectTransform>().localPosition.y, sameLevelButton.GetComponent<RectTransform>().localPosition.z);
 
         }
         currentState = GameState.isLevelClear;
@@ -783,8 +783,8 @@ public class GameControllerScript : MonoBehaviour
 			case 2:	playerLights.playWiperSound();
 					// Each wiper press flips the wiper animation and tints its button green while
 					// active.
-					WiperMoment = !WiperMoment;
-					if(WiperMoment)
+					isWiperOn = !isWiperOn;
+					if(isWiperOn)
 					{
 						GameObject.FindWithTag("wiper").GetComponent<Animator>().enabled = true;
 						GameObject.FindWithTag("wiperButton").transform.GetChild(0).GetComponent<Image>().color = Color.green;
@@ -851,13 +851,13 @@ public class GameControllerScript : MonoBehaviour
             float curFrame = Time.time * 1000;
             // This counter cycles 0 to 59 once per frame. The third display field shows 60 minus
             // it, so that field counts frames and not real milliseconds.
-            countMilliSecond = countMilliSecond + 1;
-            if (countMilliSecond == 60)
+            frameCounter = frameCounter + 1;
+            if (frameCounter == 60)
             {
-                countMilliSecond = 0;
+                frameCounter = 0;
             }
 
-            levelTime = string.Format("{0:00}:{1:00}:{2:00}", mins, secs, (60 - countMilliSecond));
+            levelTime = string.Format("{0:00}:{1:00}:{2:00}", mins, secs, (60 - frameCounter));
             gameTime.text = levelTime;
         }
         // Called every frame, so the dialogue visibility for the current state is reapplied
