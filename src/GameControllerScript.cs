@@ -391,10 +391,9 @@ public class GameControllerScript : MonoBehaviour
 						// percent of the screen width, and the truck image sits at its leading
 						// edge. For example, counter 50 on a 1000 px wide screen draws the fill
 						// 500 px wide and puts the truck at x = 500.
-						float temp = counter;
 						GUI.DrawTexture(new Rect(0f,Screen.height*0.9f,Screen.width,Screen.height*0.1f),blackBG);
-						GUI.DrawTexture(new Rect((temp/100)*Screen.width,Screen.height*0.9f,Screen.width*0.1f,Screen.height*0.1f),truck);
-						GUI.DrawTexture(new Rect(0f,Screen.height*0.9f,(temp/100)*Screen.width,Screen.height*0.1f),blueBG);
+						GUI.DrawTexture(new Rect((counter/100)*Screen.width,Screen.height*0.9f,Screen.width*0.1f,Screen.height*0.1f),truck);
+						GUI.DrawTexture(new Rect(0f,Screen.height*0.9f,(counter/100)*Screen.width,Screen.height*0.1f),blueBG);
 						break;
 			default:
 						break;
@@ -848,7 +847,6 @@ public class GameControllerScript : MonoBehaviour
             mins = (int)(presentLevelTimer / 60);
             secs = (int)(presentLevelTimer % 60);
             millisecs = (int)(presentLevelTimer % 60);
-            float curFrame = Time.time * 1000;
             // This counter cycles 0 to 59 once per frame. The third display field shows 60 minus
             // it, so that field counts frames and not real milliseconds.
             frameCounter = frameCounter + 1;
@@ -885,7 +883,7 @@ public class GameControllerScript : MonoBehaviour
 	/// child turns green and the previously highlighted child turns white.
 	/// </summary>
 	public void RotateLight(){
-		Lights.transform.GetChild(3).transform.eulerAngles = new Vector3(0,0,playerLights.RotValue);;
+		Lights.transform.GetChild(3).transform.eulerAngles = new Vector3(0,0,playerLights.RotValue);
 		if(playerLights.RotValue == 0)
 		{
 			Lights.transform.GetChild(2).GetComponent<Image>().color = Color.green ;
